@@ -1,5 +1,4 @@
-// Does Unity's part and no more: builds one level in code, as the scene and the inspector would, and
-// plays it at 60 frames a second, each argument's keys (KEYS:FRAMES) held for its frames.
+// Does Unity's part: builds one level in code, as the scene would, and plays it at 60 frames a second.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -66,7 +65,7 @@ public static class Level
         Place("Goal", 8, 1.5f, "WinTag").AddComponent<BoxCollider2D>().isTrigger = true;
         var fish = Place("Fish", -3, 1.5f, "Fish").AddComponent<CircleCollider2D>();
         (fish.radius, fish.isTrigger) = (0.4f, true);
-        water = Place("Water", 5, -7.5f, "Water"); // its top at -2.5
+        water = Place("Water", 5, -7.5f, "Water");
         water.AddComponent<Rigidbody2D>().gravityScale = 0;
         var surface = water.AddComponent<BoxCollider2D>();
         (surface.size, surface.isTrigger) = (new(40, 10), true);

@@ -167,6 +167,7 @@ public class player : MonoBehaviour
         RaycastHit2D hit_left = Physics2D.Raycast(pos1, direction, rayDistance, boxLayer);
         RaycastHit2D hit_left2 = Physics2D.Raycast(pos2, direction, rayDistance, boxLayer);
         RaycastHit2D hit_down = Physics2D.Raycast(pos1, downdirwction, downlayer, boxLayer);
+        isOnGround = hit_down.collider != null;
         RaycastHit2D hit_up = Physics2D.Raycast(pos1, updirwction, uplayer, boxLayer);
 
         //射线矩形中有东西，但外侧没东西
@@ -227,8 +228,6 @@ public class player : MonoBehaviour
     }
 
     public void PlayStep() {
-        // isOnGround is static and is never set in this class; steps sound only when something
-        // else sets it.
         if (player.isOnGround)
         {
             SoundManager.instance.PlayOnShotMusic(step);

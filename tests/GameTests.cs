@@ -5,7 +5,7 @@ using UnityEngine.Tilemaps;
 using Xunit;
 using static UnityEngine.KeyCode;
 
-// Each test plays the example's level anew; the engine is static, so all stay in this one class.
+// Each test plays the example's level anew, one at a time: the engine is static.
 public class GameTests
 {
     readonly StringWriter output = new();
@@ -47,6 +47,19 @@ public class GameTests
         Assert.True(At.x > 5 && At.y > 2.4f); // over the step
         Assert.False(Anim.GetBool("Jump"));
         Assert.Equal(3, hero.GetComponent<Rigidbody2D>().velocity.x);
+    }
+
+    [Fact]
+    public void StepsSoundOnTheGroundOnly()
+    {
+        Run(40, RightArrow);
+        Assert.Contains("plays step", output.ToString());
+        var p = hero.GetComponent<player>();
+        p.Dead();
+        Run(10);
+        output.GetStringBuilder().Clear();
+        p.PlayStep();
+        Assert.Empty(output.ToString());
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine, which can't run here: only what the game's scripts, the example and
-// the tests call, doing the engine's part on plain data: a frame loop, input, 2D physics on
-// axis-aligned boxes and tilemaps of 1x1 cells. Nothing is rendered.
+// the tests call, on plain data: a frame loop, input and 2D physics on boxes. Nothing is rendered.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,7 +46,7 @@ public static class Input
 {
     internal static HashSet<KeyCode> held = new(), before = new();
     public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !before.Contains(key);
-    // "Horizontal", the only axis set up: the arrow keys, unsmoothed.
+    // The "Horizontal" axis: the arrow keys, unsmoothed.
     public static float GetAxisRaw(string axis) =>
         (held.Contains(KeyCode.RightArrow) ? 1 : 0) - (held.Contains(KeyCode.LeftArrow) ? 1 : 0);
 }
@@ -106,7 +105,6 @@ public class Component
 
 public class MonoBehaviour : Component
 {
-    internal bool started;
     public void Invoke(string methodName, float time) => Engine.Later(time, () => Send(methodName));
     public void StartCoroutine(IEnumerator routine) => Engine.Resume(routine);
     // Messages are the script's methods found by name, private ones too.
@@ -135,7 +133,6 @@ public class AudioClip
     public string name;
 }
 
-// A sound is a printed line.
 public class AudioSource : Component
 {
     public bool isPlaying;
@@ -153,6 +150,7 @@ public static class Application
 public static class Engine
 {
     static float now;
+    static readonly HashSet<MonoBehaviour> started = new();
     static readonly List<(float due, Action run)> timers = new();
 
     // Empties the world, as before a scene is built.
@@ -160,6 +158,7 @@ public static class Engine
     {
         GameObject.all.Clear();
         timers.Clear();
+        started.Clear();
         Physics2D.touching.Clear();
         Input.held.Clear();
         Time.timeScale = 1;
@@ -178,11 +177,7 @@ public static class Engine
         (Input.before, Input.held) = (Input.held, new(held));
         now += Time.deltaTime = seconds * Time.timeScale;
         var behaviours = GameObject.All<MonoBehaviour>();
-        foreach (var b in behaviours.Where(b => !b.started).ToList())
-        {
-            b.started = true;
-            b.Send("Start");
-        }
+        foreach (var b in behaviours.Where(started.Add).ToList()) b.Send("Start");
         behaviours.ForEach(b => b.Send("Update"));
         foreach (var t in timers.Where(t => t.due <= now).ToList())
         {
@@ -265,13 +260,12 @@ public static class Physics2D
         return hit;
     }
 
-    // The first solid box that the body's own (non-trigger) collider overlaps.
+    // The first solid box that the body overlaps.
     static Box? Blocker(Collider2D body) => body == null || body.isTrigger ? null : GameObject.All<Collider2D>()
         .Where(c => !c.isTrigger && c.gameObject != body.gameObject).SelectMany(c => c.Boxes())
         .Select(b => (Box?)b).FirstOrDefault(b => Overlap(body.Boxes().First(), b.Value));
 
-    // Moves each body (of mass 1) along x, then y, stopping it at the solid it meets; then sends
-    // OnTriggerEnter2D when a body's collider starts to overlap another and either is a trigger.
+    // Moves bodies (of mass 1) along x, then y, up to the solids; then sends OnTriggerEnter2D.
     internal static void Step(float dt)
     {
         foreach (var rb in GameObject.All<Rigidbody2D>())
