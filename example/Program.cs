@@ -69,7 +69,7 @@ public static class Level
         water.AddComponent<Rigidbody2D>().gravityScale = 0;
         var surface = water.AddComponent<BoxCollider2D>();
         (surface.size, surface.isTrigger) = (new(40, 10), true);
-        water.AddComponent<Water>().upSpeed = 30;
+        water.AddComponent<Water>().upSpeed = 0.5f;
         launched = Place("shiyan", 12, 1.5f);
         launched.AddComponent<Rigidbody2D>();
         launched.AddComponent<BoxCollider2D>();

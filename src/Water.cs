@@ -13,7 +13,6 @@ public class Water : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Multiplying by deltaTime makes the rise speed depend on frame rate.
-        rb.velocity = Vector2.up * upSpeed * Time.deltaTime;
+        rb.velocity = Vector2.up * upSpeed;
     }
 }

@@ -93,6 +93,15 @@ public class GameTests
         Assert.NotNull(GameObject.Find("GameOverMenu"));
     }
 
+    [Theory, InlineData(60), InlineData(30)]
+    public void WaterRisesUpSpeedASecondAtAnyFrameRate(int fps)
+    {
+        var water = GameObject.Find("Water");
+        var start = water.transform.position.y;
+        for (int i = 0; i < fps; i++) Engine.Frame(1f / fps);
+        Assert.Equal(water.GetComponent<Water>().upSpeed, water.transform.position.y - start, 3);
+    }
+
     [Fact]
     public void EscapeOrTheResumeButtonEndsThePause()
     {

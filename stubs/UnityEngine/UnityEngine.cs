@@ -107,7 +107,6 @@ public class MonoBehaviour : Component
 {
     public void Invoke(string methodName, float time) => Engine.Later(time, () => Send(methodName));
     public void StartCoroutine(IEnumerator routine) => Engine.Resume(routine);
-    // Messages are the script's methods found by name, private ones too.
     internal void Send(string message, params object[] args) => GetType()
         .GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
 }
