@@ -158,17 +158,13 @@ public class player : MonoBehaviour
     /// </summary>
     private void Ray() {
         Vector3 pos1 = transform.position;
-        Vector3 pos2 = transform.position + new Vector3(0f,1f,0f);
+        Vector3 pos2 = transform.position + Vector3.up;
         Vector3 direction = Vector3.right * Xv;
-        Vector3 downdirwction = Vector3.down;
-        Vector3 updirwction = Vector3.up;
-        Vector3 leftdirwction = Vector3.left;
-        Vector3 rightdirwction = Vector3.right;
         RaycastHit2D hit_left = Physics2D.Raycast(pos1, direction, rayDistance, boxLayer);
         RaycastHit2D hit_left2 = Physics2D.Raycast(pos2, direction, rayDistance, boxLayer);
-        RaycastHit2D hit_down = Physics2D.Raycast(pos1, downdirwction, downlayer, boxLayer);
+        RaycastHit2D hit_down = Physics2D.Raycast(pos1, Vector3.down, downlayer, boxLayer);
         isOnGround = hit_down.collider != null;
-        RaycastHit2D hit_up = Physics2D.Raycast(pos1, updirwction, uplayer, boxLayer);
+        RaycastHit2D hit_up = Physics2D.Raycast(pos1, Vector3.up, uplayer, boxLayer);
 
         //射线矩形中有东西，但外侧没东西
         if (hit_left.collider!=null&&hit_left2.collider==null&&hit_down.collider !=null&&hit_up.collider==null)
