@@ -160,14 +160,14 @@ public class player : MonoBehaviour
         Vector3 pos1 = transform.position;
         Vector3 pos2 = transform.position + Vector3.up;
         Vector3 direction = Vector3.right * Xv;
-        RaycastHit2D hit_left = Physics2D.Raycast(pos1, direction, rayDistance, boxLayer);
-        RaycastHit2D hit_left2 = Physics2D.Raycast(pos2, direction, rayDistance, boxLayer);
+        RaycastHit2D hit_ahead = Physics2D.Raycast(pos1, direction, rayDistance, boxLayer);
+        RaycastHit2D hit_ahead2 = Physics2D.Raycast(pos2, direction, rayDistance, boxLayer);
         RaycastHit2D hit_down = Physics2D.Raycast(pos1, Vector3.down, downlayer, boxLayer);
         isOnGround = hit_down.collider != null;
         RaycastHit2D hit_up = Physics2D.Raycast(pos1, Vector3.up, uplayer, boxLayer);
 
         //射线矩形中有东西，但外侧没东西
-        if (hit_left.collider!=null&&hit_left2.collider==null&&hit_down.collider !=null&&hit_up.collider==null)
+        if (hit_ahead.collider!=null&&hit_ahead2.collider==null&&hit_down.collider !=null&&hit_up.collider==null)
         {
             
             // isAddForce makes the jump fire once per approach; it resets only after the step
