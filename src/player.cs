@@ -27,7 +27,7 @@ public class player : MonoBehaviour
     //是否给角色添加向前向后的力
     private bool isAddForce;
     //若在空中将player固定在空中
-    private bool L1TL2F;
+    private bool holdInAir;
     //等待下面的timer结束再释放player
     private bool isIE;
     //固定在空中的等待时间
@@ -177,7 +177,7 @@ public class player : MonoBehaviour
                 SoundManager.instance.PlayOnShotMusic(jump);
                 anim.SetBool("Jump", true);
                 Canmove = false;
-                L1TL2F = true;
+                holdInAir = true;
                 // isIE stops a second coroutine from starting while one is already waiting.
                 if (!isIE)
                 {
@@ -196,8 +196,8 @@ public class player : MonoBehaviour
         {
             
             isAddForce = false;
-            // Clearing L1TL2F lets IE finish and give control back.
-            L1TL2F = false;
+            // Clearing holdInAir lets IE finish and give control back.
+            holdInAir = false;
             
         }
         
@@ -213,7 +213,7 @@ public class player : MonoBehaviour
     /// </summary>
     IEnumerator IE() {
         yield return new WaitForSeconds(IETime);
-        while (L1TL2F) {
+        while (holdInAir) {
             yield return new WaitForSeconds(IETime);
         }
         
